@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public enum AudioGroup
+{
+    Master, Music, Effects
+}

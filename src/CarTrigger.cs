@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CarTrigger : MonoBehaviour {
+    void OnTriggerEnter(Collider other) {
+        if (other.CompareTag("Car")) {
+
+        }
+    }
+}
