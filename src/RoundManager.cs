@@ -142,7 +142,7 @@ public class RoundManager : MonoBehaviour
         }
 
         // Check if completed goal
-        if (round.objectiveInfo.objectiveType == GoalType.CutDude)
+        if (round.objectiveInfo.objectiveType == ObjectiveType.CutNum)
             completedGoal = (PlayerController.instance.numOfObjectiveCuts >= round.objectiveInfo.cutNumObjective);
 
 
@@ -209,7 +209,7 @@ public class RoundManager : MonoBehaviour
 
     public void CheckGoal()
     {
-        if (round.objectiveInfo.objectiveType != GoalType.CutDude)
+        if (round.objectiveInfo.objectiveType != ObjectiveType.CutNum)
             return;
 
         if (PlayerController.instance.numOfObjectiveCuts >= round.objectiveInfo.cutNumObjective)
