@@ -2,6 +2,7 @@
 // files of the project hold, with only what the scripts look up.
 using System;
 using System.Linq;
+using Cinemachine;
 using Coffee.UIExtensions;
 using TMPro;
 using UnityEngine;
@@ -9,8 +10,7 @@ using UnityEngine.Audio;
 
 public static class Prefabs
 {
-    static GameObject gameManager, soundManager, sceneChange;
-    public static GameObject PlayerPrefab => null;
+    static GameObject gameManager, soundManager, sceneChange, player, coin;
 
     public static GameObject Obj(string name, Transform parent = null, params Type[] types)
     {
@@ -117,5 +117,67 @@ public static class Prefabs
         sc.transitionEffect = fade.gameObject.AddComponent<UITransitionEffect>();
         sc.transitionEffect.duration = 0.5f;
         return sc.gameObject;
+    }));
+
+    static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, Vector3 position, Transform target)
+    {
+        var cam = Add<CinemachineVirtualCamera>(name, parent);
+        cam.transform.position = position;
+        cam.Follow = cam.LookAt = target;
+        return cam;
+    }
+
+    /// <summary>The game play prefab: the player (on layer 8, which the cut mask leaves out) with its
+    /// animator, effects and sword, beside its three cameras.</summary>
+    public static GameObject PlayerPrefab => player ?? (player = Engine.Prefab(() =>
+    {
+        var root = Obj("GamePlay");
+        var pc = Add<PlayerController>("Player", root.transform);
+        var go = pc.gameObject;
+        go.tag = "Player";
+        go.layer = 8;
+        go.AddComponent<CharacterController>().center = new Vector3(0, 0.5f, 0);
+        pc.anim = go.AddComponent<Animator>();
+        pc.anim.clips["Swing"] = new AnimationClip
+        {
+            name = "Swing", length = 0.6f, speedParameter = "SwingSpeed",
+            events = new[] { ("EnableCollider", 0.1f), ("PlaySwordSlash", 0.15f), ("CutLow", 0.3f) }
+                .Select(e => new AnimationEvent { functionName = e.Item1, time = e.Item2 }).ToArray(),
+        };
+        pc.playerAnim = go.AddComponent<PlayerAnimatorControl>();
+        pc.playerAnim.swordSlashPart = Add<ParticleSystem>("Slash Particles", go.transform);
+        pc.playerAnim.swordHitPart = Add<ParticleSystem>("Hit Particles", go.transform);
+        pc.targetGroup = Obj("Target Group", go.transform).transform;
+        pc.playerCams = new[]
+        {
+            VirtualCamera("Static Cam", root.transform, new Vector3(0, 8, -8), pc.targetGroup),
+            VirtualCamera("Third Person Cam", root.transform, new Vector3(0, 2, -4), pc.targetGroup),
+            VirtualCamera("Victory Cam", root.transform, new Vector3(0, 2, 3), pc.targetGroup),
+        };
+        pc.playerCams[1].turnWithInput = true;
+        pc.playerCams[2].gameObject.SetActive(false);
+        pc.cutRaycast = ~((1 << 8) | (1 << 2));
+        pc.defaultCapMat = new Material { name = "Cap" };
+
+        // Held out to the player's left, its right axis up, so a swing cuts level through the object.
+        var sword = Obj("Sword", go.transform);
+        sword.layer = 8;
+        sword.transform.localPosition = new Vector3(-0.3f, 0.5f, 0.3f);
+        sword.transform.localEulerAngles = new Vector3(0, 0, 90);
+        sword.AddComponent<BoxCollider>().enabled = false;
+        pc.sword = sword.transform;
+        pc.swordScript = sword.AddComponent<SwordScript>();
+        pc.swordScript.top = Obj("Top", sword.transform).transform;
+        pc.swordScript.bottom = Obj("Bottom", sword.transform).transform;
+        pc.swordScript.swordTip = Obj("Sword Tip", sword.transform).transform;
+        pc.swordScript.swordSlash = Obj("Sword Slash", sword.transform).transform;
+        return root;
+    }));
+
+    public static GameObject CoinPrefab => coin ?? (coin = Engine.Prefab(() =>
+    {
+        var c = Add<CoinScript>("Coin");
+        c.transform.localScale = Vector3.one * 0.5f;
+        return c.gameObject;
     }));
 }

@@ -15,6 +15,8 @@ public static partial class Scenes
     public static void Register()
     {
         SceneManager.Register("Menu Scene", MenuScene);
+        SceneManager.Register("UI Scene", UIScene);
+        SceneManager.Register("Level Scene", LevelScene);
     }
 
     static Camera MainCamera(Vector3 position)

@@ -184,6 +184,7 @@ namespace UnityEngine
                     for (int i = 0; i < a.Length; i++) arr.SetValue(CopyValue(a.GetValue(i), map), i);
                     return arr;
                 case Array a: return a.Clone();
+                case IDictionary _: return v;
                 case IList list when v.GetType().IsGenericType:
                     var l = (IList)Activator.CreateInstance(v.GetType());
                     foreach (var e in list) l.Add(CopyValue(e, map));
