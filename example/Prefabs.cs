@@ -68,11 +68,11 @@ public static class Prefabs
         const string cuts = "Cut $cuts / $objective things";
         gm.days = new[]
         {
-            Day(Round("Backyard", 60, 1, 2, 6, 3, false, cuts), Round("Garden", 60, 1, 2.5f, 8, 4, false, cuts), Round("Street", 90, 1, 3, 10, 5, false, cuts)),
-            Day(Round("Park", 90, 1, 3, 10, 5, false, cuts), Round("Rainy Day", 90, 1, 3, 10, 3, true, "Cut $cuts / $objective rain drops"), Round("Market", 120, 1.5f, 4, 12, 6, false, cuts)),
-            Day(Round("Docks", 120, 1.5f, 4, 12, 6, false, cuts), Round("Water World", 120, 1.5f, 4, 12, 6, false, cuts), Round("Harbour", 120, 2, 5, 14, 7, false, cuts)),
-            Day(Round("Downtown", 150, 2, 6, 16, 8, false, cuts), Round("Rooftops", 150, 2, 6, 16, 8, false, cuts)),
-            Day(Round("The Big One", 180, 3, 10, 20, 10, false, cuts)),
+            Day(Round("Backyard", 60, 1, 2, 6, 3, false, cuts), Round("Garden", 60, 1, 2.5f, 8, 3, false, cuts), Round("Street", 90, 1, 3, 10, 4, false, cuts)),
+            Day(Round("Park", 90, 1, 3, 10, 4, false, cuts), Round("Rainy Day", 90, 1, 3, 10, 3, true, "Cut $cuts / $objective rain drops"), Round("Market", 120, 1.5f, 4, 12, 4, false, cuts)),
+            Day(Round("Docks", 120, 1.5f, 4, 12, 4, false, cuts), Round("Water World", 120, 1.5f, 4, 12, 4, false, cuts), Round("Harbour", 120, 2, 5, 14, 4, false, cuts)),
+            Day(Round("Downtown", 150, 2, 6, 16, 4, false, cuts), Round("Rooftops", 150, 2, 6, 16, 4, false, cuts)),
+            Day(Round("The Big One", 180, 3, 10, 20, 4, false, cuts)),
         };
         gm.upgradeValue = new float[6, 5]
         {
@@ -159,11 +159,11 @@ public static class Prefabs
         pc.cutRaycast = ~((1 << 8) | (1 << 2));
         pc.defaultCapMat = new Material { name = "Cap" };
 
-        // Held out to the player's left, its right axis up, so a swing cuts level through the object.
+        // Held out to the player's left, its right axis up and tilted forward, as at the low cut of the swing.
         var sword = Obj("Sword", go.transform);
         sword.layer = 8;
         sword.transform.localPosition = new Vector3(-0.3f, 0.5f, 0.3f);
-        sword.transform.localEulerAngles = new Vector3(0, 0, 90);
+        sword.transform.localEulerAngles = new Vector3(30, 0, 90);
         sword.AddComponent<BoxCollider>().enabled = false;
         pc.sword = sword.transform;
         pc.swordScript = sword.AddComponent<SwordScript>();
