@@ -17,6 +17,7 @@ public static partial class Scenes
         SceneManager.Register("Menu Scene", MenuScene);
         SceneManager.Register("UI Scene", UIScene);
         SceneManager.Register("Level Scene", LevelScene);
+        SceneManager.Register("Shop Scene", ShopScene);
         SceneManager.Register("Intro Cutscene", IntroCutscene);
         SceneManager.Register("Bedroom Cutscene", BedroomCutscene);
         SceneManager.Register("Ending Cutscene", EndingCutscene);
