@@ -119,7 +119,7 @@ public static class Prefabs
         return sc.gameObject;
     }));
 
-    static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, Vector3 position, Transform target)
+    public static CinemachineVirtualCamera VirtualCamera(string name, Transform parent, Vector3 position, Transform target)
     {
         var cam = Add<CinemachineVirtualCamera>(name, parent);
         cam.transform.position = position;
@@ -133,6 +133,7 @@ public static class Prefabs
     {
         var root = Obj("GamePlay");
         var pc = Add<PlayerController>("Player", root.transform);
+        pc.currentSwordHeight = 1;
         var go = pc.gameObject;
         go.tag = "Player";
         go.layer = 8;

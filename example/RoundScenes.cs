@@ -44,6 +44,7 @@ public static partial class Scenes
         Box("Tall Box", new Vector3(-1.5f, 0.75f, -3), new Vector3(1, 1.5f, 1));
         Box("Statue", new Vector3(-1.5f, 1.25f, -6), new Vector3(1, 2.5f, 1)).AddComponent<OverrideHeight>().newHeight = 0.9f;
         Box("Crate", new Vector3(0, 0.5f, 3), Vector3.one).AddComponent<Rigidbody>().drag = 3;
+        World();
     }
 
     static void UIScene()

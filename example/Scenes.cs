@@ -21,6 +21,7 @@ public static partial class Scenes
         SceneManager.Register("Intro Cutscene", IntroCutscene);
         SceneManager.Register("Bedroom Cutscene", BedroomCutscene);
         SceneManager.Register("Ending Cutscene", EndingCutscene);
+        SceneManager.Register("Test Scene", TestScene);
     }
 
     static Camera MainCamera(Vector3 position)

@@ -64,6 +64,7 @@ namespace UnityEngine
         });
 
         static IEnumerable<Transform> Tree(Transform t) => new[] { t }.Concat(t.children.ToList().SelectMany(Tree));
+        static IEnumerable<Transform> ActiveTree(Transform t) => new[] { t }.Concat(t.children.Where(c => c.gameObject.active).ToList().SelectMany(ActiveTree));
 
         static void Activate(Component c)
         {
@@ -80,7 +81,7 @@ namespace UnityEngine
         internal static void ActiveChanged(GameObject go, bool was)
         {
             if (go.asset || was == go.activeInHierarchy) return;
-            foreach (var t in Tree(go.transform).Where(t => t.gameObject.active).ToList())
+            foreach (var t in ActiveTree(go.transform).ToList())
                 foreach (var c in t.gameObject.components.ToList())
                     if (was) Deactivate(c);
                     else if (deferred == null || !deferred.Contains(c)) Activate(c);
