@@ -52,7 +52,7 @@ public static class Prefabs
             levelCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 1)),
         };
         r.objectiveInfo = new ObjectiveInfo { objectiveType = ObjectiveType.CutNum, cutNumObjective = objective, objectiveTag = tagged, info = info, objectiveSprite = new Sprite { name = "Objective Icon" } };
-        r.goodEndInfo = new EndInfo { title = "Well Cut!", info = "You cut $cuts things in $time seconds.\\nYour sword grew to $growth m." };
+        r.goodEndInfo = new EndInfo { title = "Well Cut!", info = "You cut $cuts of $objective things.\\nYour sword grew to $growth m." };
         r.badEndInfo = new EndInfo { title = "Out of Time", info = "Only $cuts of $objective cut. Try again!" };
         return r;
     }

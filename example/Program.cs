@@ -107,7 +107,7 @@ public static class Program
             var items = list.Cast<object>().Select(Simple).ToList();
             if (items.All(i => i != null)) s = "[" + string.Join(" ", items) + "]";
         }
-        if (s == null && v != null && v.GetType().IsSerializable && !v.GetType().IsGenericType && !(v is Delegate) && v.GetType().Namespace == null)
+        if (s == null && v != null && !(v is IEnumerable) && v.GetType().IsSerializable && !v.GetType().IsGenericType && !(v is Delegate) && v.GetType().Namespace == null)
             s = JsonUtility.ToJson(v);
         return s == null ? null : name + " " + s;
     }
