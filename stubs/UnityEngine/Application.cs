@@ -105,7 +105,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) => Get(key) is JsonNode v ? (float)v.GetValue<double>() : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Get(key) is JsonNode v ? v.GetValue<string>() : defaultValue;
         public static void DeleteAll() => System.IO.File.Delete(File);
-        public static void Save() { }
     }
 
     public static class JsonUtility

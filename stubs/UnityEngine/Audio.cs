@@ -15,7 +15,7 @@ namespace UnityEngine
         public AudioClip clip;
         public Audio.AudioMixerGroup outputAudioMixerGroup;
         public float volume = 1, pitch = 1;
-        public bool loop, playOnAwake;
+        public bool loop;
         public float time;
         public bool isPlaying { get; private set; }
 

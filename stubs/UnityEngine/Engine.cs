@@ -44,12 +44,10 @@ namespace UnityEngine
         public static T Build<T>(Func<T> build)
         {
             var outer = deferred;
-            deferred = new List<Component>();
+            var mine = deferred = new List<Component>();
             T result;
             try { result = build(); }
-            finally { }
-            var mine = deferred;
-            deferred = outer;
+            finally { deferred = outer; }
             foreach (var c in mine)
                 if (!c.go.asset && c.go.activeInHierarchy) Activate(c);
             return result;

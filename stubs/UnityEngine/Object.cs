@@ -95,16 +95,6 @@ namespace UnityEngine
                 if (t.gameObject.GetComponent(typeof(T)) is Component c) return (T)(object)c;
             return default;
         }
-        public T GetComponentInChildren<T>()
-        {
-            if (GetComponent(typeof(T)) is Component c) return (T)(object)c;
-            foreach (Transform child in transform.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null) return found;
-            }
-            return default;
-        }
 
         public void SetActive(bool value)
         {
@@ -160,7 +150,6 @@ namespace UnityEngine
         public bool CompareTag(string t) => go.CompareTag(t);
         public T GetComponent<T>() => go.GetComponent<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
@@ -173,13 +162,11 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; Engine.EnabledChanged(this); }
         }
-        public bool isActiveAndEnabled => m_Enabled && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.routines.ForEach(r => { if (r.owner == this) r.done = true; });
         public static void print(object message) => Debug.Log(message);
     }
 

@@ -10,8 +10,6 @@ namespace UnityEngine
         public Vector3[] vertices = new Vector3[0];
         public int[] triangles = new int[0];
         public Bounds bounds => Bounds.FromPoints(vertices);
-        public void RecalculateBounds() { }
-        public void RecalculateNormals() { }
 
         /// <summary>The unit cube of CreatePrimitive, centred on the origin.</summary>
         public static Mesh Cube(Vector3 size = default)
@@ -37,7 +35,6 @@ namespace UnityEngine
         public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color value) => colors[name] = value;
     }
-    public class Texture : Object { }
     public class Sprite : Object { }
 
     public class MeshFilter : Component

@@ -1,14 +1,14 @@
 // Stand-in for Unity's UI components (UnityEngine.UI and the canvas group): state only, no drawing.
 namespace UnityEngine
 {
-    public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true; }
+    public class CanvasGroup : Behaviour { public float alpha = 1; }
 }
 
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour { public Color color = Color.white; }
     public class Image : Graphic { public Sprite sprite; }
-    public class RawImage : Graphic { public Texture texture; public Rect uvRect = new Rect(0, 0, 1, 1); }
+    public class RawImage : Graphic { public Rect uvRect = new Rect(0, 0, 1, 1); }
 
     public class Button : Behaviour
     {
