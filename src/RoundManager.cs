@@ -218,7 +218,7 @@ public class RoundManager : MonoBehaviour
 
     public void CompleteGoal(bool endEarly)
     {
-        // The flag stands as the result for non-CutDude goals; CutDude goals get re-checked in
+        // The flag stands as the result for non-CutNum goals; CutNum goals get re-checked in
         // EndRound.
         completedGoal = endEarly;
         EndRound();
