@@ -98,9 +98,8 @@ public class UIAnimator : MonoBehaviour
 
     public void ShowHUD(bool show)
     {
-        // Alpha is set before the fade, so ShowHUD applies immediately and the tween has nothing
-        // left to animate.
-        hudGroup.alpha = show ? 1 : 0;
+        // Alpha starts from the other end so the fade always runs the full range.
+        hudGroup.alpha = show ? 0 : 1;
         hudGroup.DOFade(show ? 1 : 0, 0.3f);
     }
 
