@@ -144,10 +144,9 @@ public class SoundManager : MonoBehaviour
         // Available source doesn't exist, create new one
         else
         {
-            // Grows the pool by one and retries; pitch and volume carry over but random and delay
-            // are dropped, so the retry plays the first clip at once.
+            // Grows the pool by one and retries with the same settings.
             CreateAudioSource(sourcesAvail.Count);
-            PlaySound(sound, group, pitch, loop, volume);
+            PlaySound(sound, group, pitch, loop, volume, random, delay);
         }
     }
 
@@ -172,9 +171,8 @@ public class SoundManager : MonoBehaviour
         {
             foreach (AudioSource source in sourcesInUse)
             {
-                // Matches only on the first clip of a sound, so sources playing a random variant
-                // are not stopped.
-                if (source.clip == clips[soundName.ToString()][0])
+                // Matches any clip of the sound, so random variants are stopped too.
+                if (System.Array.IndexOf(clips[soundName.ToString()], source.clip) >= 0)
                 {
                     source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
                     StartCoroutine(ReturnToPool(source, .21f));

@@ -81,6 +81,10 @@ public class ShopSoundTests : GameTest
         Assert.True(Find("Shop Canvas").activeSelf);
         Assert.Equal("-1", TextOf("Move Speed Cost"));
         Assert.Equal(0, UIAnimator.instance.hudGroup.alpha);
+        Run("send Cutscene ShowHUD", "wait 0.15");
+        Assert.InRange(UIAnimator.instance.hudGroup.alpha, 0.1f, 0.9f);
+        Run("wait 0.2");
+        Assert.Equal(1, UIAnimator.instance.hudGroup.alpha);
     }
 
     [Fact]
@@ -105,9 +109,19 @@ public class ShopSoundTests : GameTest
         sm.StopSound("gameWinLoop");
         Run("wait 0.5");
         Assert.DoesNotContain(Sources(), s => s.isPlaying);
-        for (int i = 0; i < 11; i++) sm.PlaySound("bounce");
+        for (int i = 0; i < 4; i++) sm.PlaySound("roundWin", random: true);
         Run("wait 0.1");
-        Assert.Equal(11, Sources().Length);
+        Assert.Contains(Sources(), s => s.isPlaying && s.clip.name == "roundWin 2");
+        sm.StopSound("roundWin");
+        Run("wait 0.5");
+        Assert.DoesNotContain(Sources(), s => s.isPlaying);
+        for (int i = 0; i < 11; i++) sm.PlaySound("bounce");
+        sm.PlaySound("coinDrop", delay: 1);
+        Run("wait 0.1");
+        Assert.Equal(12, Sources().Length);
+        Assert.DoesNotContain(Sources(), s => s.isPlaying && s.clip.name == "coinDrop");
+        Run("wait 1");
+        Assert.Contains(Sources(), s => s.isPlaying && s.clip.name == "coinDrop");
 
         Assert.Equal("bounce", sm.getSoundClip("bounce", false).name);
         Assert.Null(sm.getSoundClip("nothing", true));
