@@ -26,9 +26,8 @@ public class RainSpawner : MonoBehaviour
             GameObject drop = null;
             drop = Instantiate(obj, transform);
             drop.tag = "Objective";
-            // insideUnitCircle is sampled twice, so x and z come from different points and the
-            // spread is square-ish rather than a disc.
-            Vector3 pos = transform.position + new Vector3(Random.insideUnitCircle.x, 0, Random.insideUnitCircle.y) * radius;
+            Vector2 point = Random.insideUnitCircle;
+            Vector3 pos = transform.position + new Vector3(point.x, 0, point.y) * radius;
             drop.transform.position = pos;
             drop.transform.rotation = Random.rotation;
             drop.transform.localScale = Vector3.zero;

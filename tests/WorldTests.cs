@@ -74,9 +74,10 @@ public class WorldTests : GameTest
         Assert.Equal(1, rain.childCount);
         var drop = rain.GetChild(0);
         Assert.Equal("Objective", drop.tag);
-        Assert.InRange(drop.localScale.x, 0.01f, 4.9f);
+        var early = drop.localScale.x;
+        Assert.InRange(early, 0.01f, 16.9f);
         Run("wait 0.6");
-        Assert.InRange(drop.localScale.x, 5, 17);
+        Assert.InRange(drop.localScale.x, System.Math.Max(5, early + 0.01f), 17);
         Assert.NotNull(drop.GetComponent<Rigidbody>());
         Run("wait 2.4");
         Assert.Equal(1, rain.childCount);
@@ -84,6 +85,17 @@ public class WorldTests : GameTest
         Assert.Equal(2, rain.childCount);
         Run("wait 30");
         Assert.Equal(6, rain.childCount);
+        var more = Prefabs.Add<RainSpawner>("More Rain");
+        (more.radius, more.num, more.obj) = (3, 30, rain.GetComponent<RainSpawner>().obj);
+        more.transform.position = new Vector3(8, 0.5f, -8);
+        Run("wait 21");
+        Assert.Equal(30, more.transform.childCount);
+        foreach (var spawner in new[] { rain, more.transform })
+            for (int i = 0; i < spawner.childCount; i++)
+            {
+                var d = spawner.GetChild(i).position - spawner.position;
+                Assert.InRange(new Vector2(d.x, d.z).magnitude, 0, 3);
+            }
     }
 
     [Fact]
@@ -131,8 +143,8 @@ public class WorldTests : GameTest
         LoadLevel();
         Run("wait 0.2");
         var ram = Get<RamMonitor>("Graphy");
-        Assert.InRange(ram.AllocatedRam, 0.1f, 100000);
-        Assert.InRange(ram.ReservedRam, 0.1f, 100000);
+        Assert.InRange(ram.MonoRam, 0.1f, ram.AllocatedRam);
+        Assert.InRange(ram.AllocatedRam, 0.1f, ram.ReservedRam);
 
         var images = Enumerable.Range(0, 3).Select(i => Prefabs.Add<Image>("Image " + i)).ToList();
         images.SetOneActive(1);

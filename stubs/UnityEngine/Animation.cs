@@ -172,8 +172,8 @@ namespace UnityEngine.Profiling
     /// <summary>The real memory of this process.</summary>
     public static class Profiler
     {
-        public static long GetTotalAllocatedMemoryLong() => GC.GetTotalMemory(false);
-        public static long GetTotalReservedMemoryLong() => Environment.WorkingSet;
-        public static long GetMonoUsedSizeLong() => GC.GetGCMemoryInfo().HeapSizeBytes;
+        public static long GetTotalAllocatedMemoryLong() => Environment.WorkingSet;
+        public static long GetTotalReservedMemoryLong() => System.Diagnostics.Process.GetCurrentProcess().VirtualMemorySize64;
+        public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
     }
 }
