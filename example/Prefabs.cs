@@ -71,7 +71,7 @@ public static class Prefabs
             Day(Round("Backyard", 60, 1, 2, 6, 3, false, cuts), Round("Garden", 60, 1, 2.5f, 8, 3, false, cuts), Round("Street", 90, 1, 3, 10, 4, false, cuts)),
             Day(Round("Park", 90, 1, 3, 10, 4, false, cuts), Round("Rainy Day", 90, 1, 3, 10, 3, true, "Cut $cuts / $objective rain drops"), Round("Market", 120, 1.5f, 4, 12, 4, false, cuts)),
             Day(Round("Docks", 120, 1.5f, 4, 12, 4, false, cuts), Round("Water World", 120, 1.5f, 4, 12, 4, false, cuts), Round("Harbour", 120, 2, 5, 14, 4, false, cuts)),
-            Day(Round("Downtown", 150, 2, 6, 16, 4, false, cuts), Round("Rooftops", 150, 2, 6, 16, 4, false, cuts)),
+            Day(Round("Downtown", 150, 2, 6, 16, 4, false, cuts), Round("Rooftops", 150, 2, 6, 16, 4, false, cuts), Round("Skyline", 150, 2.5f, 8, 18, 4, false, cuts)),
             Day(Round("The Big One", 180, 3, 10, 20, 4, false, cuts)),
         };
         gm.upgradeValue = new float[6, 5]

@@ -118,9 +118,22 @@ public class CutsceneTests : GameTest
         Run("load Menu Scene", "wait 2");
         Assert.True(Find("Cut Dude Small").activeSelf);
         Assert.True(Find("Small Missions Cam").activeSelf);
+        for (int i = 0; i < 3; i++)
+        {
+            Run($"send Menu StartMission {i}", "wait 1.5");
+            CompleteMission();
+            Run("send UI BackToMenu", "wait 3");
+        }
+        Assert.Contains("scene: Bedroom Cutscene", output.ToString());
+        Assert.Equal(4, Saved.currentDay);
+        ReadDialogue(2);
+        Run("wait 5");
+        Assert.Equal("DAY 5", Get<TextMeshProUGUI>("Day Text").text);
+        Assert.True(Find("Mission 1").activeSelf);
+        Assert.Null(Find("Mission 2"));
         Assert.Null(Find("Mission 3"));
+        Assert.Null(Find("Sleep"));
 
-        GameManager.instance.saveData.currentDay = 4;
         Run("send Menu StartMission 0", "wait 1.5");
         CompleteMission();
         Run("wait 1");
