@@ -173,7 +173,11 @@ namespace UnityEngine.Profiling
     public static class Profiler
     {
         public static long GetTotalAllocatedMemoryLong() => Environment.WorkingSet;
-        public static long GetTotalReservedMemoryLong() => System.Diagnostics.Process.GetCurrentProcess().VirtualMemorySize64;
+        public static long GetTotalReservedMemoryLong()
+        {
+            using var process = System.Diagnostics.Process.GetCurrentProcess();
+            return process.VirtualMemorySize64;
+        }
         public static long GetMonoUsedSizeLong() => GC.GetTotalMemory(false);
     }
 }
