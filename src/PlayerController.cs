@@ -144,8 +144,8 @@ public class PlayerController : MonoBehaviour
         //Find forwards and right based on camera
         Vector3 forward = mainCam.transform.forward.normalized;
         Vector3 right = mainCam.transform.right.normalized;
-        forward.y = mainCam.transform.position.normalized.y;
-        right.y = mainCam.transform.position.normalized.y;
+        forward = new Vector3(forward.x, 0, forward.z).normalized;
+        right = new Vector3(right.x, 0, right.z).normalized;
 
         //Multiply them by the respective inputs, making sure player can't move while swinging
         movement = swinging ? Vector3.zero : right * moveInput.x + forward * moveInput.y;

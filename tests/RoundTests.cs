@@ -52,7 +52,9 @@ public class RoundTests : GameTest
     public void PlayerMovesWithTheCameraAndPushesLooseBoxes()
     {
         StartRound();
-        Run("axis Vertical 1", "wait 0.5", "axis Vertical 0");
+        Run("axis Vertical 1", "wait 0.5");
+        Assert.Equal(4, Player.GetComponent<CharacterController>().velocity.z, 3);
+        Run("axis Vertical 0");
         Assert.True(Player.transform.position.z > 1);
         Assert.Equal(0, Player.transform.position.x, 3);
 

@@ -18,9 +18,9 @@ public class WorldTests : GameTest
     public void DoorsTeleportAfterASecondWithTheCameraAndNotAgainWithinASecond()
     {
         LoadLevel();
-        Run("wait 1", "axis Horizontal 1", "wait 2.3", "axis Horizontal 0", "wait 0.5");
+        Run("wait 1", "axis Horizontal 1", "wait 1.8", "axis Horizontal 0", "wait 0.5");
         Assert.True(SceneChange.instance.group.gameObject.activeSelf);
-        Assert.Equal(7.02f, Player.position.x, 1);
+        Assert.Equal(7.07f, Player.position.x, 1);
         Run("wait 0.6");
         Assert.Equal(30, Player.position.x, 3);
         Run("wait 0.1");
