@@ -182,9 +182,9 @@ public class RoundManager : MonoBehaviour
     {
         bool pause = !roundPaused;
         roundPaused = pause;
-        // During dialogue the pause screen still toggles, but player locks and the timer are left
-        // to the dialogue.
-        if (!CutsceneManager.instance.inDialogue) {
+        // During dialogue or after the round has ended the pause screen still toggles, but player
+        // locks and the timer are left to the dialogue or the end of the round.
+        if (!CutsceneManager.instance.inDialogue && !finishedRound) {
 
             LockActions(pause);
             timerPaused = pause;

@@ -41,6 +41,9 @@ public class RoundTests : GameTest
         Assert.Equal("Out of Time", TextOf("End Title"));
         Assert.Equal("Retry", TextOf("End Button Text"));
         Assert.Equal("Only 0 of 3 cut. Try again!", TextOf("End Info"));
+        float z = Player.transform.position.z;
+        Run("press Pause", "wait 0.1", "press Pause", "axis Vertical 1", "wait 0.5", "axis Vertical 0");
+        Assert.Equal(z, Player.transform.position.z, 3);
 
         Run("send UI BackToMenu", "wait 2");
         Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(output.ToString(), "scene: Level Scene").Count);
