@@ -172,8 +172,8 @@ public class MenuManager : MonoBehaviour
             GameManager.instance.saveData.currentDay++;
 
         }
-        // Or to first mission
-        else if (GameManager.instance.saveData.currentDay == 0) {
+        // Or to first mission, unless all of day 0 is done
+        else if (GameManager.instance.saveData.currentDay == 0 && System.Array.IndexOf(GameManager.instance.saveData.missionComplete, false) >= 0) {
 
             // Go to the level
             for (int i = 0; i < GameManager.instance.saveData.missionComplete.Length; i++) {

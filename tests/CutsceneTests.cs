@@ -73,6 +73,9 @@ public class CutsceneTests : GameTest
     {
         Run("wait 0.5");
         GameManager.instance.saveData.currentDay = 0;
+        GameManager.instance.saveData.missionComplete = new[] { true, true, true };
+        Run("send Menu StartGame", "wait 2");
+        Assert.True(Find("Sleep").activeSelf);
         GameManager.instance.saveData.missionComplete = new[] { true, true, false };
         Run("send Menu StartMission 2", "wait 1.5");
         CompleteMission();
