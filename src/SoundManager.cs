@@ -29,6 +29,7 @@ public class SoundManager : MonoBehaviour
     // Sources
     private List<AudioSource> sourcesAvail = new List<AudioSource>();
     private List<AudioSource> sourcesInUse = new List<AudioSource>();
+    private Dictionary<AudioSource, Coroutine> pendingReturns = new Dictionary<AudioSource, Coroutine>();
 
 
 
@@ -138,7 +139,7 @@ public class SoundManager : MonoBehaviour
             if (!loop) {
                 // Looping sources are never returned here and stay in use until StopSound or
                 // StopAllSounds.
-                StartCoroutine(ReturnToPool(source, source.clip.length));
+                pendingReturns[source] = StartCoroutine(ReturnToPool(source, source.clip.length / pitch));
             }
         }
         // Available source doesn't exist, create new one
@@ -158,8 +159,9 @@ public class SoundManager : MonoBehaviour
         {
             source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
             // Return is timed just after the 0.2 s fade so the source is stopped before it can be
-            // reused.
-            StartCoroutine(ReturnToPool(source, .21f));
+            // reused; its pending return is cancelled so it is pooled once.
+            if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
+            pendingReturns[source] = StartCoroutine(ReturnToPool(source, .21f));
         }
     }
 
@@ -175,7 +177,8 @@ public class SoundManager : MonoBehaviour
                 if (System.Array.IndexOf(clips[soundName.ToString()], source.clip) >= 0)
                 {
                     source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
-                    StartCoroutine(ReturnToPool(source, .21f));
+                    if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
+                    pendingReturns[source] = StartCoroutine(ReturnToPool(source, .21f));
                 }
             }
         }

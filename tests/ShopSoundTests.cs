@@ -122,6 +122,10 @@ public class ShopSoundTests : GameTest
         Assert.DoesNotContain(Sources(), s => s.isPlaying && s.clip.name == "coinDrop");
         Run("wait 1");
         Assert.Contains(Sources(), s => s.isPlaying && s.clip.name == "coinDrop");
+        Run("wait 0.5");
+        for (int i = 0; i < 12; i++) sm.PlaySound("roundLose");
+        Run("wait 0.1");
+        Assert.Equal(12, Sources().Count(s => s.isPlaying));
 
         Assert.Equal("bounce", sm.getSoundClip("bounce", false).name);
         Assert.Null(sm.getSoundClip("nothing", true));
