@@ -19,8 +19,8 @@ public class DebugTestScript : MonoBehaviour {
     }
 
     void TestRaycast() {
-        // Sweeps the box down by height against mask; the hit count is printed for testing.
-        RaycastHit[] hits = Physics.BoxCastAll(transform.position, new Vector3(height, 0.5f, 0.5f), Vector3.down,
+        // Sweeps the shown box down by height against mask; the hit count is printed for testing.
+        RaycastHit[] hits = Physics.BoxCastAll(transform.position, new Vector3(height / 2, height / 2, 0.25f), Vector3.down,
             Quaternion.LookRotation(dude.forward, dude.up), height, mask.value);
         print(hits.Length);
     }
