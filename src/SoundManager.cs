@@ -129,8 +129,9 @@ public class SoundManager : MonoBehaviour
             source.volume = volume;
             source.loop = loop;
 
-            // Wait a bit if needed
+            // Wait a bit if needed; a source stopped meanwhile is back in the pool and not played
             yield return new WaitForSeconds(delay);
+            if (!sourcesInUse.Contains(source)) yield break;
 
             // Play it
             source.Play();

@@ -126,6 +126,12 @@ public class ShopSoundTests : GameTest
         for (int i = 0; i < 12; i++) sm.PlaySound("roundLose");
         Run("wait 0.1");
         Assert.Equal(12, Sources().Count(s => s.isPlaying));
+        sm.PlaySound("coinDrop", delay: 1);
+        sm.StopAllSounds();
+        Run("wait 2");
+        for (int i = 0; i < 14; i++) sm.PlaySound("roundLose");
+        Run("wait 0.1");
+        Assert.Equal(14, Sources().Count(s => s.isPlaying));
 
         Assert.Equal("bounce", sm.getSoundClip("bounce", false).name);
         Assert.Null(sm.getSoundClip("nothing", true));
