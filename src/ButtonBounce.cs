@@ -23,7 +23,7 @@ public class ButtonBounce : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         // A zero oScale means the resting scale hasn't been captured yet, so it is read from x
         // scale on the first press or release.
         if (oScale == 0) {
-            oScale = (float)transform.localScale.x;
+            oScale = transform.localScale.x;
         }
         // Shrinks to 90% of the resting scale, e.g. 1.0 becomes 0.9, over 0.08 s; release tweens
         // back to it.
@@ -39,7 +39,7 @@ public class ButtonBounce : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         }
 
         if (oScale == 0) {
-            oScale = (float)transform.localScale.x;
+            oScale = transform.localScale.x;
         }
         transform.DOScale(oScale, 0.08f)
             .SetEase(Ease.InOutQuad);

@@ -514,7 +514,7 @@ public class PlayerController : MonoBehaviour
         // Height follows the level curve over cuts / cutNum. Clamping caps it at maxHeight: with a
         // start of 1, a max of 5 and a curve value of 0.5, the size is 3. A cutNum of 0 divides by
         // zero.
-        float curvePercent = RoundManager.instance.round.roundInfo.levelCurve.Evaluate((float)numOfCuts / (float)cutNum);
+        float curvePercent = RoundManager.instance.round.roundInfo.levelCurve.Evaluate((float)numOfCuts / cutNum);
         size = startHeight + (maxHeight - startHeight) * Mathf.Clamp(curvePercent, 0, 1);
 
         // Tweens over 1 second, so a cut right after another starts from the mid-tween height.

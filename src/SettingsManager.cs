@@ -83,7 +83,7 @@ public class SettingsManager : MonoBehaviour
         List<TMP_Dropdown.OptionData> options = new List<TMP_Dropdown.OptionData>();
         for (int i = 0; i < qualities.Length; i++) {
 
-            options.Add(new TMP_Dropdown.OptionData(qualities[i].ToString()));
+            options.Add(new TMP_Dropdown.OptionData(qualities[i]));
 
             // The matching index is simply the current quality level, since the names array is in
             // level order.

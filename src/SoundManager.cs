@@ -170,12 +170,12 @@ public class SoundManager : MonoBehaviour
     // NOTE: Put name of the sound (eg. "coinGet")
     public void StopSound(string soundName)
     {
-        if (clips.ContainsKey(soundName.ToString()))
+        if (clips.ContainsKey(soundName))
         {
             foreach (AudioSource source in sourcesInUse)
             {
                 // Matches any clip of the sound, so random variants are stopped too.
-                if (System.Array.IndexOf(clips[soundName.ToString()], source.clip) >= 0)
+                if (System.Array.IndexOf(clips[soundName], source.clip) >= 0)
                 {
                     source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
                     if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
@@ -193,7 +193,7 @@ public class SoundManager : MonoBehaviour
         // Find the clip
         for (int i = 0; i < audioClips.Length; i++)
         {
-            if (audioClips[i].name == soundName.ToString())
+            if (audioClips[i].name == soundName)
             {
                 // Returns null when no entry has that name.
                 clip = audioClips[i].clips[random ? Random.Range(0, audioClips[i].clips.Length) : 0];
