@@ -24,7 +24,6 @@ public class NpcManager : MonoBehaviour
 
     public Vector3 GetPos()
     {
-        Vector3 pos = Vector3.zero;
         // Throws when there are no way points, since Random.Range(0, 0) returns 0.
         int num = Random.Range(0, instance.wayPoints.Count);
 
@@ -32,8 +31,6 @@ public class NpcManager : MonoBehaviour
         // Searches up to 50 units on area mask 1; the return value is ignored, so if no NavMesh
         // point is found the hit position is returned as it stands.
         NavMesh.SamplePosition(wayPoints[num].position, out hit, 50, 1);
-        pos = hit.position;
-
-        return pos;
+        return hit.position;
     }
 }

@@ -391,8 +391,7 @@ public class PlayerController : MonoBehaviour
     //Handles the cutting of objects, cutting the EzySlice way (slow)
     private void CutObject(GameObject orig, float height, Vector3 contact)
     {
-        EzySlice.Plane cut;
-        cut = new EzySlice.Plane();
+        EzySlice.Plane cut = new EzySlice.Plane();
         //Find the local points where the sword meets the object
         Vector3 localCutPoint = orig.transform.InverseTransformPoint(contact);
         //Get the local rotation of the sword
@@ -509,13 +508,12 @@ public class PlayerController : MonoBehaviour
     {
         numOfCuts++;
         float oldHeight = currentSwordHeight;
-        float size = 0;
 
         // Height follows the level curve over cuts / cutNum. Clamping caps it at maxHeight: with a
         // start of 1, a max of 5 and a curve value of 0.5, the size is 3. A cutNum of 0 divides by
         // zero.
         float curvePercent = RoundManager.instance.round.roundInfo.levelCurve.Evaluate((float)numOfCuts / cutNum);
-        size = startHeight + (maxHeight - startHeight) * Mathf.Clamp(curvePercent, 0, 1);
+        float size = startHeight + (maxHeight - startHeight) * Mathf.Clamp(curvePercent, 0, 1);
 
         // Tweens over 1 second, so a cut right after another starts from the mid-tween height.
         DOTween.To((x) => { currentSwordHeight = x; }, oldHeight, size, 1);

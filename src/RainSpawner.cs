@@ -23,8 +23,7 @@ public class RainSpawner : MonoBehaviour
     {
         while (currentAmount < amount)
         {            
-            GameObject drop = null;
-            drop = Instantiate(obj, transform);
+            GameObject drop = Instantiate(obj, transform);
             drop.tag = "Objective";
             Vector2 point = Random.insideUnitCircle;
             Vector3 pos = transform.position + new Vector3(point.x, 0, point.y) * radius;

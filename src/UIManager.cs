@@ -265,8 +265,7 @@ public class UIManager : SerializedMonoBehaviour {
 	}
 
 	public void SkipCutscene() {
-		CutsceneManager cut = CutsceneManager.instance;
-		cut.EndTimeline();
+		CutsceneManager.instance.EndTimeline();
 	}
 
 	public void BackToMenu () {
