@@ -520,13 +520,13 @@ public class PlayerController : MonoBehaviour
         UIManager.instance.UpdateSwordHeight(size);
     }
 
-    private void AddObjectiveCut(Transform info)
+    private void AddObjectiveCut(Transform obj)
     {
         if (RoundManager.instance)
         {
             if (RoundManager.instance.round.objectiveInfo.objectiveTag)
             {
-                if (info.CompareTag("Objective"))
+                if (obj.CompareTag("Objective"))
                 {
                     numOfObjectiveCuts++;
                     UIManager.instance.UpdateObjectiveText();
