@@ -140,7 +140,7 @@ public class SoundManager : MonoBehaviour
             if (!loop) {
                 // Looping sources are never returned here and stay in use until StopSound or
                 // StopAllSounds.
-                pendingReturns[source] = StartCoroutine(ReturnToPool(source, source.clip.length / pitch));
+                ScheduleReturn(source, source.clip.length / pitch);
             }
         }
         // Available source doesn't exist, create new one
@@ -160,9 +160,8 @@ public class SoundManager : MonoBehaviour
         {
             source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
             // Return is timed just after the 0.2 s fade so the source is stopped before it can be
-            // reused; its pending return is cancelled so it is pooled once.
-            if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
-            pendingReturns[source] = StartCoroutine(ReturnToPool(source, .21f));
+            // reused.
+            ScheduleReturn(source, .21f);
         }
     }
 
@@ -178,8 +177,7 @@ public class SoundManager : MonoBehaviour
                 if (System.Array.IndexOf(clips[soundName], source.clip) >= 0)
                 {
                     source.DOFade(0, 0.2f).OnComplete(() => source.Stop());
-                    if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
-                    pendingReturns[source] = StartCoroutine(ReturnToPool(source, .21f));
+                    ScheduleReturn(source, .21f);
                 }
             }
         }
@@ -215,6 +213,13 @@ public class SoundManager : MonoBehaviour
         // Create a new source component in the child object
         AudioSource source = newObj.AddComponent<AudioSource>();
         sourcesAvail.Add(source);
+    }
+
+    // Replaces any return still pending for the source, so it is pooled once
+    private void ScheduleReturn(AudioSource source, float t)
+    {
+        if (pendingReturns.TryGetValue(source, out Coroutine pending)) StopCoroutine(pending);
+        pendingReturns[source] = StartCoroutine(ReturnToPool(source, t));
     }
 
     IEnumerator ReturnToPool(AudioSource source, float t)
